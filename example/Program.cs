@@ -1,4 +1,4 @@
-// Plays Explorer: the arguments are the selected paths; none means the current folder's background.
+// Plays Explorer: the arguments are the selected paths, none means the folder's background.
 using System;
 using System.Windows.Forms;
 using DorraRel;
@@ -11,10 +11,7 @@ namespace Example
         {
             ContextMenuStrip menu = new NorlaRixExtension().ShowContextMenu(args, Environment.CurrentDirectory);
             Console.WriteLine(menu == null ? "No menu is shown." : menu.Items[0].Text);
-            if (menu != null)
-            {
-                menu.Items[0].PerformClick();
-            }
+            menu?.Items[0].PerformClick();
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using SharpShell.Attributes;
@@ -62,7 +63,14 @@ namespace DorraRel
                 clientStream.Write(req, 0, req.Length);
                 byte[] buf = new byte[dllClient.ReceiveBufferSize];
                 // Waits at most 100 ms for the reply, as ReceiveTimeout is set in SetupTcpClient.
-                int read = clientStream.Read(buf, 0, buf.Length);
+                int read = 0;
+                try
+                {
+                    read = clientStream.Read(buf, 0, buf.Length);
+                }
+                catch (IOException)
+                {
+                }
                 if (read > 0)
                 {
                     // The reply must be the whole text "true" or "false" (any letter case) in one
@@ -72,6 +80,7 @@ namespace DorraRel
                 dllClient.Close();
                 return isACL;
             }
+            dllClient.Close();
             return false;
         }
 
@@ -96,15 +105,22 @@ namespace DorraRel
             {
                 byte[] data = Encoding.UTF8.GetBytes(string.Format(OpenACLCmd, selectedPath));
                 client.GetStream().Write(data, 0, data.Length);
-                client.Close();
             }
+            client.Close();
         }
 
         private static bool TryConnectToESC(TcpClient client)
         {
             // Gives the local service 100 ms to accept; false means no menu or no request, so
             // Explorer is not held up.
-            return client.ConnectAsync(ESCAddr, ESCPort).Wait(TimeoutMS);
+            try
+            {
+                return client.ConnectAsync(ESCAddr, ESCPort).Wait(TimeoutMS);
+            }
+            catch (AggregateException)
+            {
+                return false;
+            }
         }
 
         private static TcpClient SetupTcpClient()

@@ -4,7 +4,6 @@ namespace DorraRel
 {
     internal static class Resources
     {
-        internal static Image NorlaRix_logo_16x16 =>
-            new Bitmap(typeof(Resources).Assembly.GetManifestResourceStream("NorlaRix_logo_16x16.png"));
+        internal static Image NorlaRix_logo_16x16 => new Bitmap(typeof(Resources), "NorlaRix_logo_16x16.png");
     }
 }

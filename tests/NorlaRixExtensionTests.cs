@@ -37,9 +37,13 @@ namespace Tests
             Assert.Null(new NorlaRixExtension().ShowContextMenu(new[] { "/data/a", "/data/b" }, "/data"));
             Assert.Null(asked.Result);
             Assert.Null(new NorlaRixExtension().ShowContextMenu(new[] { "/data/a" }, "/data"));
+            TcpListener silent = new TcpListener(IPAddress.Loopback, 9015);
+            silent.Start();
+            Assert.Null(new NorlaRixExtension().ShowContextMenu(new[] { "/data/a" }, "/data"));
+            silent.Stop();
         }
 
-        // Plays the service for one connection on its own thread: the request, or null after a second.
+        // Plays the service on its own thread: the request, or null after 1 s.
         private static Task<string> Serve(string reply)
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 9015);

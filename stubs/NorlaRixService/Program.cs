@@ -23,7 +23,7 @@ namespace NorlaRixService
                         byte[] reply = Encoding.UTF8.GetBytes((Array.IndexOf(args, request[1]) >= 0).ToString());
                         client.GetStream().Write(reply, 0, reply.Length);
                     }
-                    else if (request[0] == "open_acl")
+                    else
                     {
                         Console.WriteLine("Opening the ACL permissions of " + request[1]);
                     }

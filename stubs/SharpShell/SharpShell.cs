@@ -1,5 +1,4 @@
-// Stand-in for the SharpShell library: the members the extension uses, and ShowContextMenu, which
-// plays Explorer's right click.
+// Stand-in for SharpShell: the members the extension uses; ShowContextMenu plays Explorer's right click.
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -25,20 +24,12 @@ namespace SharpShell.SharpContextMenu
         protected abstract bool CanShowMenu();
         protected abstract ContextMenuStrip CreateMenu();
 
-        // The menu, or null when none is shown; an exception from CanShowMenu means none.
+        // Null when no menu is shown.
         public ContextMenuStrip ShowContextMenu(IEnumerable<string> selectedItemPaths, string folderPath)
         {
             SelectedItemPaths = selectedItemPaths;
             FolderPath = folderPath;
-            bool show = false;
-            try
-            {
-                show = CanShowMenu();
-            }
-            catch (Exception)
-            {
-            }
-            return show ? CreateMenu() : null;
+            return CanShowMenu() ? CreateMenu() : null;
         }
     }
 }
