@@ -91,7 +91,7 @@ namespace DorraRel
             ToolStripMenuItem menuItem = new ToolStripMenuItem();
             menuItem.Text = "Modify NorlaRix ACL Permissions";
             menuItem.Image = Resources.NorlaRix_logo_16x16;
-            menuItem.Click += new EventHandler(MessageESC);
+            menuItem.Click += MessageESC;
             menu.Items.Add(menuItem);
 
             return menu;
